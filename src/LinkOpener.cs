@@ -6,6 +6,6 @@ public class LinkOpener : MonoBehaviour
     public static void OpenLink(string link)
     {
         // The string is passed straight to Process.Start and opened by the operating system.
-        Process.Start(link);
+        Process.Start(new ProcessStartInfo(link) { UseShellExecute = true });
     }
 }
