@@ -151,5 +151,5 @@ public static class Program
         (key = Enum.GetValues<KeyCode>().FirstOrDefault(k => k.ToString().Equals(word, StringComparison.OrdinalIgnoreCase))) != KeyCode.None;
 
     static bool Seconds(string word, out float seconds) =>
-        float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+        float.TryParse(word, CultureInfo.InvariantCulture, out seconds);
 }

@@ -15,7 +15,7 @@ public static class Engine
     internal static readonly List<GameObject> objects = new();
     internal static readonly List<Component> components = new();
     internal static readonly List<Object> doomed = new();
-    internal static Action[] scenes = { };
+    internal static Action[] scenes;
     internal static int scene, pendingScene = -1;
     static readonly Stopwatch clock = Stopwatch.StartNew();
     static FrameContext context;

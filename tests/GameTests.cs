@@ -105,7 +105,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ASpeedrunIsTimedFromLevelOneToTheFinishAndTheFirstIsTheRecord()
+    public void ASpeedrunIsTimedFromLevelOneToTheFinishAndOnlyAFasterRunIsTheRecord()
     {
         Launch();
         Assert.Contains("Timer \"\"", Do("type skillissue", "wait 1.6"));
@@ -116,6 +116,7 @@ public class GameTests
         var status = Land() + Land();
         var first = SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.fullTime);
         Assert.Contains($"Times \"{first}\n{first}\" | panels Speedrun |", status);
+        Assert.Contains($"\n{first}\"", Land() + Land() + Do("wait 0.5") + Land() + Land());
         Launch(PlayerPrefs.path);
         Assert.Equal(first, SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.maxFullTime));
         Assert.Equal("1:15.25", SpeedrunManager.FormatTimeString(75.25f));
