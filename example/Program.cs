@@ -36,7 +36,6 @@ public static class Program
                 Input.held.Add(key);
                 Engine.Run(seconds);
                 Input.held.Remove(key);
-                Engine.Frame();
                 break;
             case "type" when argument != "":
                 Input.inputString = argument;

@@ -111,7 +111,7 @@ public class GameTests
         Assert.Contains("Timer \"\"", Do("type skillissue", "wait 1.6"));
         Land();
         Assert.Contains("Timer \"0:01.", Do("wait 1.1"));
-        Assert.Contains("Timer \"0:00.02\"", Do("press R"));
+        Assert.Contains("Timer \"0:00.02\"", Do("press R", "wait 0.02"));
         Assert.False(PlayerPrefs.HasKey("record"));
         var status = Land() + Land();
         var first = SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.fullTime);
