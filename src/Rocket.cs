@@ -152,7 +152,7 @@ public class Rocket : MonoBehaviour
             Application.Quit();
         }
 
-        if (other.gameObject.CompareTag("Finish"))
+        if (other.gameObject.CompareTag("Finish") && state == State.Alive)
         {
             SuccessSeq();
         }

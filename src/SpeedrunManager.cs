@@ -95,6 +95,7 @@ public class SpeedrunManager : MonoBehaviour
     public static string FormatTimeString(float time)
     {
         // For example, 75.25 s gives ".25", 1 minute and 15 seconds, which formats as "1:15.25".
+        time = System.MathF.Round(time, 2);
         string milliseconds = (time % 1).ToString(".00");
         int seconds = (int)time;
         int minutes = seconds / 60;

@@ -26,7 +26,6 @@ public static class Engine
     {
         foreach (var o in objects.ToArray())
             Remove(o);
-        doomed.Clear();
         pendingScene = -1;
         Input.held.Clear();
         PlayerPrefs.Load();

@@ -25,9 +25,9 @@ public struct Vector3
 
 public struct Color
 {
-    public float r, g, b, a;
+    public float r, g, b;
 
-    public Color(float r, float g, float b, float a = 1) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
+    public Color(float r, float g, float b) => (this.r, this.g, this.b) = (r, g, b);
 
     public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
     {
