@@ -1,6 +1,5 @@
 // The host's part: builds the game's scenes in code, as the engine would load them, and plays them from typed commands.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using TMPro;
@@ -12,7 +11,6 @@ public static class Program
     const string Usage = "usage: hold KEY SECONDS | press KEY | type TEXT | hit NAME | enter NAME | wait SECONDS | link URL | gizmos";
     public static readonly Action[] Scenes = { () => Build(0), () => Build(1), () => Build(2), () => Build(3) };
     static readonly string[] Panels = { "SpeedrunMode", "Default", "Speedrun", "Unlocked" };
-    static readonly List<GameObject> objects = new();
 
     public static void Main()
     {
@@ -54,7 +52,7 @@ public static class Program
                 LinkOpener.OpenLink(argument);
                 break;
             case "gizmos":
-                foreach (var drawer in objects.Where(o => o != null))
+                foreach (var drawer in Engine.objects)
                     drawer.SendMessage("OnDrawGizmos");
                 var drawn = string.Concat(Gizmos.lines.Select(l => $"line {l.from} {l.to}{Environment.NewLine}"));
                 Gizmos.lines.Clear();
@@ -139,7 +137,6 @@ public static class Program
         var made = new GameObject(name) { tag = tag };
         made.transform.parent = parent?.transform;
         made.SetActive(active);
-        objects.Add(made);
         return made;
     }
 

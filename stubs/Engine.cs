@@ -12,7 +12,7 @@ namespace UnityEngine;
 public static class Engine
 {
     const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    internal static readonly List<GameObject> objects = new();
+    public static readonly List<GameObject> objects = new();
     internal static readonly List<Component> components = new();
     internal static readonly List<Object> doomed = new();
     internal static Action[] scenes;
