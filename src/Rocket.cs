@@ -34,13 +34,13 @@ public class Rocket : MonoBehaviour
         if (state == State.Dead)
         {
             // Keep the flame off after death, since thrust input is no longer processed.
-            var main = particle.emission;
-            main.enabled = false;
+            var emission = particle.emission;
+            emission.enabled = false;
         }
 
-        var main2 = particle.main;
+        var main = particle.main;
         // The exhaust colour follows LightScript every frame, including after death.
-        main2.startColor = LightScript.Instance.color;
+        main.startColor = LightScript.Instance.color;
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -48,8 +48,7 @@ public class Rocket : MonoBehaviour
         // Only the first collision counts; later hits during death or success are ignored.
         if (state != State.Alive)
             return;
-        var tag = collision.gameObject.tag;
-        switch (tag)
+        switch (collision.gameObject.tag)
         {
             // Objects tagged "safe" can be touched freely. Any other untagged or unknown tag kills
             // the rocket.
@@ -102,15 +101,15 @@ public class Rocket : MonoBehaviour
     {
         // RotThrust is in degrees per second. Multiplying by the frame time keeps the turn rate
         // independent of frame rate.
-        float timeThisFrameRot = RotThrust * Time.deltaTime;
+        float rotationThisFrame = RotThrust * Time.deltaTime;
         if (Input.GetKey(KeyCode.A))
         {
             // A takes priority when both A and D are held.
-            transform.Rotate(Vector3.forward * timeThisFrameRot);
+            transform.Rotate(Vector3.forward * rotationThisFrame);
         }
         else if (Input.GetKey(KeyCode.D))
         {
-            transform.Rotate(-Vector3.forward * timeThisFrameRot);
+            transform.Rotate(-Vector3.forward * rotationThisFrame);
         }
     }
 
@@ -130,8 +129,8 @@ public class Rocket : MonoBehaviour
         }
         else
         {
-            var main = particle.emission;
-            main.enabled = false;
+            var emission = particle.emission;
+            emission.enabled = false;
         }
     }
 
@@ -139,10 +138,10 @@ public class Rocket : MonoBehaviour
     {
 
         // Scaling by deltaTime keeps the thrust per second steady at varying frame rates.
-        float timeThisFrame = ThrustPower * Time.deltaTime;
-        rigidBody.AddRelativeForce(Vector3.up * timeThisFrame);
-        var main = particle.emission;
-        main.enabled = true;
+        float thrustThisFrame = ThrustPower * Time.deltaTime;
+        rigidBody.AddRelativeForce(Vector3.up * thrustThisFrame);
+        var emission = particle.emission;
+        emission.enabled = true;
     }
 
     private void OnTriggerEnter(Collider other)
