@@ -25,7 +25,7 @@ public class FinishScreenManager : MonoBehaviour
         {
             speedrunMode.SetActive(true);
             timesText.SetText(SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.fullTime) + "\n" + 
-                SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.maxFullTime));
+                SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.recordTime));
         }
 
         else if (winCounter == 3)

@@ -15,7 +15,7 @@ public class SpeedrunManager : MonoBehaviour
     [HideInInspector]
     public float fullTime { get; private set; }
     [HideInInspector]
-    public float maxFullTime { get; private set; }
+    public float recordTime { get; private set; }
 
     bool isStarted = false;
 
@@ -34,7 +34,7 @@ public class SpeedrunManager : MonoBehaviour
             IsSpeedrunMode = PlayerPrefs.GetInt("is_speedrunner") == 1;
 
         if (PlayerPrefs.HasKey("record"))
-            maxFullTime = PlayerPrefs.GetFloat("record");
+            recordTime = PlayerPrefs.GetFloat("record");
     }
 
     private void Update()
@@ -84,11 +84,11 @@ public class SpeedrunManager : MonoBehaviour
         fullTime = Time.time - startTime;
 
         // A stored time of 0 means no record yet, so the first finished run always sets one.
-        if (fullTime < maxFullTime || maxFullTime == 0)
+        if (fullTime < recordTime || recordTime == 0)
         {
             PlayerPrefs.SetFloat("record", fullTime);
             PlayerPrefs.Save();
-            maxFullTime = fullTime;
+            recordTime = fullTime;
         }
     }
 
@@ -96,11 +96,11 @@ public class SpeedrunManager : MonoBehaviour
     {
         // For example, 75.25 s gives ".25", 1 minute and 15 seconds, which formats as "1:15.25".
         time = System.MathF.Round(time, 2);
-        string milliseconds = (time % 1).ToString(".00");
+        string hundredths = (time % 1).ToString(".00");
         int seconds = (int)time;
         int minutes = seconds / 60;
         seconds %= 60;
-        return string.Format("{0}:{1}{2}", minutes, seconds.ToString("00"), milliseconds);
+        return string.Format("{0}:{1}{2}", minutes, seconds.ToString("00"), hundredths);
     }
 
     public static void ClearTimes()
@@ -108,7 +108,7 @@ public class SpeedrunManager : MonoBehaviour
         // Writing 0 rather than deleting the key makes EndTimer treat the next run as the first.
         PlayerPrefs.SetFloat("record", 0);
         PlayerPrefs.Save();
-        Instance.maxFullTime = 0;
+        Instance.recordTime = 0;
     }
 
     public static void SetAsSpeedrunner()

@@ -118,7 +118,7 @@ public class GameTests
         Assert.Contains($"Times \"{first}\n{first}\" | panels Speedrun |", status);
         Assert.Contains($"\n{first}\"", Land() + Land() + Do("wait 0.5") + Land() + Land());
         Launch(PlayerPrefs.path);
-        Assert.Equal(first, SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.maxFullTime));
+        Assert.Equal(first, SpeedrunManager.FormatTimeString(SpeedrunManager.Instance.recordTime));
         Assert.Equal(new[] { "1:15.25", "1:00.00" }, new[] { 75.25f, 59.996f }.Select(SpeedrunManager.FormatTimeString));
     }
 
