@@ -43,7 +43,7 @@ public static class Engine
         var now = clock.Elapsed.TotalSeconds;
         if (due > now)
             Thread.Sleep(TimeSpan.FromSeconds(due - now));
-        due = Math.Max(due, now) + 1 / 60.0;
+        due = Math.Max(due, now) + Time.deltaTime;
         Time.time += Time.deltaTime;
 
         var behaviours = components.OfType<MonoBehaviour>().ToArray();
